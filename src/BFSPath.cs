@@ -147,6 +147,8 @@ public class BFSPath : MonoBehaviour
     {
         BFSPath bFSPath = this;
         List<int> list = new List<int>();
+        open.Clear();
+        closed.Clear();
         Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Looking for a path between ", BFSNode.startX), "."), BFSNode.startY), " and "), BFSNode.finishX), "."), BFSNode.finishY));
         open.Add(new BFSNode(BFSNode.startX, BFSNode.startY, BFSNode.startX, BFSNode.startY, (!withNoise) ? 1f : noiseArr[BFSNode.startX, BFSNode.startY]));
         while (open.Count > 0)

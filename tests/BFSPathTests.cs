@@ -68,6 +68,16 @@ public class BFSPathTests
     }
 
     [Fact]
+    public void SearchesAfreshEachCall()
+    {
+        BFSPath path = Attach(5, 5);
+        path.setDestination(0, 0, 4, 4);
+        AssertRoute(path.findPath(), 0, 0, 4, 4);
+        path.setDestination(4, 4, 0, 0);
+        AssertRoute(path.findPath(), 4, 4, 0, 0);
+    }
+
+    [Fact]
     public void PrintsTheOpenListAsPositionsAndCosts()
     {
         BFSPath path = Attach(5, 5);
