@@ -151,11 +151,11 @@ public class BFSPath : MonoBehaviour
         closed.Clear();
         Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Looking for a path between ", BFSNode.startX), "."), BFSNode.startY), " and "), BFSNode.finishX), "."), BFSNode.finishY));
         open.Add(new BFSNode(BFSNode.startX, BFSNode.startY, BFSNode.startX, BFSNode.startY, (!withNoise) ? 1f : noiseArr[BFSNode.startX, BFSNode.startY]));
+        int num2 = safe;
         while (open.Count > 0)
         {
-            // Each pick uses one unit of safe. The counter is a field, so it is shared across
-            // calls.
-            if (safe-- < 0)
+            // Each pick uses one unit of safe. The count starts again from safe on each call.
+            if (num2-- < 0)
             {
                 Debug.Log("safe");
                 return null;

@@ -75,6 +75,11 @@ public class BFSPathTests
         AssertRoute(path.findPath(), 0, 0, 4, 4);
         path.setDestination(4, 4, 0, 0);
         AssertRoute(path.findPath(), 4, 4, 0, 0);
+        // The safe budget holds for each search, not for all of them.
+        for (int i = 0; i < 30; i++)
+        {
+            AssertRoute(path.findPath(), 4, 4, 0, 0);
+        }
     }
 
     [Fact]
