@@ -56,7 +56,7 @@ public class BFSNode
     {
         // Cost is only the weighted Manhattan distance to the finish. For example, val 0.5 at
         // (2,3) with the finish at (5,7) gives distance 7, then 3.5, which rounds to 4.
-        cost = (int)Mathf.Round(val * (float)(Mathf.Abs(posX - finishX) + Mathf.Abs(posY - finishY)));
+        cost = (int)Mathf.Round(val * (Mathf.Abs(posX - finishX) + Mathf.Abs(posY - finishY)));
     }
 
     /// <summary>
@@ -65,6 +65,6 @@ public class BFSNode
     /// </summary>
     public static float coalculateCost(int px, int py, float val)
     {
-        return Mathf.Round(val * (float)(Mathf.Abs(px - finishX) + Mathf.Abs(py - finishY)));
+        return Mathf.Round(val * (Mathf.Abs(px - finishX) + Mathf.Abs(py - finishY)));
     }
 }

@@ -108,7 +108,7 @@ public class BFSPath : MonoBehaviour
     /// </summary>
     public virtual void generateNoise()
     {
-        noiseArr = (float[,])Array.CreateInstance(typeof(float), new int[2] { mapWidth, mapHeight });
+        noiseArr = new float[mapWidth, mapHeight];
         for (int i = 0; i < mapWidth; i++)
         {
             for (int j = 0; j < mapHeight; j++)
@@ -145,7 +145,6 @@ public class BFSPath : MonoBehaviour
     /// </summary>
     public virtual List<int> findPath()
     {
-        BFSPath bFSPath = this;
         List<int> list = new List<int>();
         open.Clear();
         closed.Clear();
@@ -222,12 +221,12 @@ public class BFSPath : MonoBehaviour
                         continue;
                     }
                     // Closed cells are never reopened or reparented.
-                    int num5 = bFSPath.onClosed(bFSNode.posX + i, bFSNode.posY + j);
+                    int num5 = onClosed(bFSNode.posX + i, bFSNode.posY + j);
                     if (num5 >= 0)
                     {
                         continue;
                     }
-                    int num6 = bFSPath.onOpen(bFSNode.posX + i, bFSNode.posY + j);
+                    int num6 = onOpen(bFSNode.posX + i, bFSNode.posY + j);
                     if (num6 < 0)
                     {
                         Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("adding new (", bFSNode.posX + i), "."), bFSNode.posY + j), ")"));
