@@ -145,16 +145,16 @@ public class BFSPath : MonoBehaviour
     /// </summary>
     public virtual List<int> findPath()
     {
-        List<int> list = new List<int>();
+        List<int> route = new List<int>();
         open.Clear();
         closed.Clear();
         Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Looking for a path between ", BFSNode.startX), "."), BFSNode.startY), " and "), BFSNode.finishX), "."), BFSNode.finishY));
         open.Add(new BFSNode(BFSNode.startX, BFSNode.startY, BFSNode.startX, BFSNode.startY, (!withNoise) ? 1f : noiseArr[BFSNode.startX, BFSNode.startY]));
-        int num2 = safe;
+        int picksLeft = safe;
         while (open.Count > 0)
         {
             // Each pick uses one unit of safe. The count starts again from safe on each call.
-            if (num2-- < 0)
+            if (picksLeft-- < 0)
             {
                 Debug.Log("safe");
                 return null;
@@ -162,49 +162,49 @@ public class BFSPath : MonoBehaviour
             // Re-sorting every pick keeps the lowest cost first. List.Sort is unstable, so the
             // order among equal costs is not fixed.
             open.Sort(CompareBFSNodes);
-            BFSNode bFSNode = open[0];
+            BFSNode node = open[0];
             printOpen();
-            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PICKED : ", bFSNode.posX), "."), bFSNode.posY));
-            closed.Add(bFSNode);
+            Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("PICKED : ", node.posX), "."), node.posY));
+            closed.Add(node);
             open.RemoveAt(0);
-            if (bFSNode.posX == BFSNode.finishX && bFSNode.posY == BFSNode.finishY)
+            if (node.posX == BFSNode.finishX && node.posY == BFSNode.finishY)
             {
                 Debug.Log("reading path");
-                list.Add(BFSNode.finishX);
-                list.Add(BFSNode.finishY);
+                route.Add(BFSNode.finishX);
+                route.Add(BFSNode.finishY);
                 string text = "PathFound : ";
-                int num = 50;
+                int stepsLeft = 50;
                 // Parent links lead back to the node whose parent is itself, which is the start.
-                while (bFSNode.posX != BFSNode.startX || bFSNode.posY != BFSNode.startY)
+                while (node.posX != BFSNode.startX || node.posY != BFSNode.startY)
                 {
                     // This caps the backtrack at 50 steps. Past that, the partially read route is
                     // returned without the start pair.
-                    if (num-- <= 0)
+                    if (stepsLeft-- <= 0)
                     {
                         Debug.Log("sfc");
-                        return list;
+                        return route;
                     }
-                    text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(bFSNode.posX, "."), bFSNode.posY), ", "));
-                    int num4 = onClosed(bFSNode.parentX, bFSNode.parentY);
-                    if (num4 <= 0)
+                    text = RuntimeServices.op_Addition(text, RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(node.posX, "."), node.posY), ", "));
+                    int parentIndex = onClosed(node.parentX, node.parentY);
+                    if (parentIndex <= 0)
                     {
                         Debug.Log("ind < 0");
-                        list.Add(BFSNode.startX);
-                        list.Add(BFSNode.startY);
-                        return list;
+                        route.Add(BFSNode.startX);
+                        route.Add(BFSNode.startY);
+                        return route;
                     }
-                    bFSNode = closed[num4];
-                    list.Add(bFSNode.posX);
-                    list.Add(bFSNode.posY);
-                    Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("reading : ", bFSNode.posX), "."), bFSNode.posY));
+                    node = closed[parentIndex];
+                    route.Add(node.posX);
+                    route.Add(node.posY);
+                    Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("reading : ", node.posX), "."), node.posY));
                 }
                 open.Clear();
                 Debug.Log(text);
-                // The start pair is appended last, so the list always ends with the start when it
+                // The start pair is appended last, so the route always ends with the start when it
                 // is reached normally.
-                list.Add(BFSNode.startX);
-                list.Add(BFSNode.startY);
-                return list;
+                route.Add(BFSNode.startX);
+                route.Add(BFSNode.startY);
+                return route;
             }
             for (int i = -1; i < 2; i++)
             {
@@ -216,36 +216,36 @@ public class BFSPath : MonoBehaviour
                     {
                         continue;
                     }
-                    if (bFSNode.posX + i < 0 || bFSNode.posY + j < 0 || bFSNode.posX + i >= mapWidth || bFSNode.posY + j >= mapHeight)
+                    if (node.posX + i < 0 || node.posY + j < 0 || node.posX + i >= mapWidth || node.posY + j >= mapHeight)
                     {
                         continue;
                     }
                     // Closed cells are never reopened or reparented.
-                    int num5 = onClosed(bFSNode.posX + i, bFSNode.posY + j);
-                    if (num5 >= 0)
+                    int closedIndex = onClosed(node.posX + i, node.posY + j);
+                    if (closedIndex >= 0)
                     {
                         continue;
                     }
-                    int num6 = onOpen(bFSNode.posX + i, bFSNode.posY + j);
-                    if (num6 < 0)
+                    int openIndex = onOpen(node.posX + i, node.posY + j);
+                    if (openIndex < 0)
                     {
-                        Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("adding new (", bFSNode.posX + i), "."), bFSNode.posY + j), ")"));
-                        open.Add(new BFSNode(bFSNode.posX + i, bFSNode.posY + j, bFSNode.posX, bFSNode.posY, (!withNoise) ? 1f : noiseArr[bFSNode.posX + i, bFSNode.posY + j]));
+                        Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("adding new (", node.posX + i), "."), node.posY + j), ")"));
+                        open.Add(new BFSNode(node.posX + i, node.posY + j, node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX + i, node.posY + j]));
                         continue;
                     }
-                    Debug.Log(RuntimeServices.op_Addition("1 -> ", BFSNode.coalculateCost(open[num6].parentX, open[num6].parentY, (!withNoise) ? 1f : noiseArr[open[num6].parentX, open[num6].parentY])));
-                    Debug.Log(RuntimeServices.op_Addition("2 -> ", BFSNode.coalculateCost(bFSNode.posX, bFSNode.posY, (!withNoise) ? 1f : noiseArr[bFSNode.posX, bFSNode.posY])));
+                    Debug.Log(RuntimeServices.op_Addition("1 -> ", BFSNode.coalculateCost(open[openIndex].parentX, open[openIndex].parentY, (!withNoise) ? 1f : noiseArr[open[openIndex].parentX, open[openIndex].parentY])));
+                    Debug.Log(RuntimeServices.op_Addition("2 -> ", BFSNode.coalculateCost(node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX, node.posY])));
                     // Reparent only when the current node's distance cost is strictly lower than
                     // that of the existing parent. The stored cost is recomputed from the current
                     // node's weight.
-                    if (!(BFSNode.coalculateCost(open[num6].parentX, open[num6].parentY, (!withNoise) ? 1f : noiseArr[open[num6].parentX, open[num6].parentY]) <= BFSNode.coalculateCost(bFSNode.posX, bFSNode.posY, (!withNoise) ? 1f : noiseArr[bFSNode.posX, bFSNode.posY])))
+                    if (!(BFSNode.coalculateCost(open[openIndex].parentX, open[openIndex].parentY, (!withNoise) ? 1f : noiseArr[open[openIndex].parentX, open[openIndex].parentY]) <= BFSNode.coalculateCost(node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX, node.posY])))
                     {
-                        open[num6].changeParent(bFSNode.posX, bFSNode.posY, (!withNoise) ? 1f : noiseArr[bFSNode.posX, bFSNode.posY]);
+                        open[openIndex].changeParent(node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX, node.posY]);
                     }
                 }
             }
         }
-        return list;
+        return route;
     }
 
     public virtual void print()
