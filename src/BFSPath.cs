@@ -238,7 +238,7 @@ public class BFSPath : MonoBehaviour
                     // Reparent only when the current node's distance cost is strictly lower than
                     // that of the existing parent. The stored cost is recomputed from the current
                     // node's weight.
-                    if (!(BFSNode.coalculateCost(open[openIndex].parentX, open[openIndex].parentY, (!withNoise) ? 1f : noiseArr[open[openIndex].parentX, open[openIndex].parentY]) <= BFSNode.coalculateCost(node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX, node.posY])))
+                    if (BFSNode.coalculateCost(open[openIndex].parentX, open[openIndex].parentY, (!withNoise) ? 1f : noiseArr[open[openIndex].parentX, open[openIndex].parentY]) > BFSNode.coalculateCost(node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX, node.posY]))
                     {
                         open[openIndex].changeParent(node.posX, node.posY, (!withNoise) ? 1f : noiseArr[node.posX, node.posY]);
                     }
